@@ -69,13 +69,18 @@ namespace FolderHider
             _doc = new XmlDocument();
             IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream("data.xml", FileMode.Open, FileAccess.Read, _file);
             StreamReader reader = new StreamReader(fileStream);
-            // Only the first line is read. This works because Save and CreateNew write OuterXml,
-            // which has no line breaks unless an inner text holds one.
-            String xmlData = reader.ReadLine();
-            _doc.LoadXml(xmlData);
-
-            reader.Close();
-            fileStream.Close();
+            try
+            {
+                // Only the first line is read. This works because Save and CreateNew write OuterXml,
+                // which has no line breaks unless an inner text holds one.
+                String xmlData = reader.ReadLine();
+                _doc.LoadXml(xmlData);
+            }
+            finally
+            {
+                reader.Close();
+                fileStream.Close();
+            }
 
         }
 
@@ -275,10 +280,12 @@ namespace FolderHider
         public void ChangePass(String pass)
         {
             // A null or empty password is ignored, so the key can never become empty through this
-            // method. The change is only kept in memory until the next Save or the finalizer.
+            // method.
             if (String.IsNullOrEmpty(pass))
                 return;
             _doc.GetElementsByTagName("key")[0].InnerText = pass;
+
+            Save();
         }
 
         /// <summary>
@@ -324,11 +331,12 @@ namespace FolderHider
                 }
 
                 // If no entry matched, node is null and RemoveChild throws. The empty catch turns
-                // that into a no-op. Nothing is saved here, so the removal stays in memory until
-                // the next Save.
+                // that into a no-op.
                 _doc.GetElementsByTagName("folders")[0].RemoveChild(node);
             }
             catch { }
+
+            Save();
         }
 
         /// <summary>
@@ -346,9 +354,8 @@ namespace FolderHider
         }
 
         /// <summary>
-        /// Saves again when the object is collected, which may be the only write after ChangePass
-        /// or RemoveFolder. Any exception is swallowed, because an exception escaping a finalizer
-        /// would end the process.
+        /// Saves again when the object is collected. Any exception is swallowed, because an
+        /// exception escaping a finalizer would end the process.
         /// </summary>
         ~InteropINVars()
         {

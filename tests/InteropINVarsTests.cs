@@ -67,6 +67,7 @@ namespace FolderHider.Tests
 
             ini.ChangePass("secret");
 
+            Assert.Equal("secret", Open().KEY);
             Assert.Equal("secret", ini.KEY);
         }
 
