@@ -25,16 +25,14 @@ namespace FolderHider
             {
                 // A fresh list is built on every get, so callers may change it without touching
                 // the document.
-                List<string> _floders = new List<string>();
-                XmlNode node;
+                List<string> folders = new List<string>();
 
                 foreach (XmlNode item in _doc.GetElementsByTagName("Folder"))
                 {
-                    node = (XmlNode)item;
-                    _floders.Add(node.InnerText);
+                    folders.Add(item.InnerText);
                 }
 
-                return _floders;
+                return folders;
             }
         }
 
@@ -129,7 +127,7 @@ namespace FolderHider
             // new folders
                 #region folders
 
-            XmlNode floders = _doc.CreateNode(XmlNodeType.Element, "folders", null);
+            XmlNode folders = _doc.CreateNode(XmlNodeType.Element, "folders", null);
 
                 #endregion
 
@@ -138,7 +136,7 @@ namespace FolderHider
             // Order under root is cmd, key, folders; lookups go by tag name, so the order is not
             // relied on when reading.
             root.AppendChild(key);
-            root.AppendChild(floders);
+            root.AppendChild(folders);
 
             _doc.AppendChild(root);
 
@@ -294,10 +292,8 @@ namespace FolderHider
         /// <param name="folderName">folder to be hide</param>
         public void AddFolder(String folderName)
         {
-            List<String> _floders = new List<string>(this.Folders);
-
             // Names are stored lower-cased, so "Docs" and "docs" count as one entry.
-            if (_floders.Contains(folderName.ToLower()))
+            if (Folders.Contains(folderName.ToLower()))
                 return;
 
             XmlNode node = _doc.CreateNode(XmlNodeType.Element, "Folder", null);
