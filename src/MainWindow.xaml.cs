@@ -44,7 +44,7 @@ namespace FolderHider
             _location = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
             // Colocar o evento de click no botao para executar a accao
-            btn_main.Click += new RoutedEventHandler((c, d)=> {
+            btn_main.Click += new RoutedEventHandler((sender, e)=> {
                 // Both the button and Enter in the text box lead here.
                 StartAction();
             });
@@ -144,11 +144,11 @@ namespace FolderHider
         /// <summary>
         /// Mostra a caixa de texto com as explicacoes do comandos.
         /// </summary>
-        /// <param name="arg1">a pass, ja que o comando Help foi alterado</param>
-        private void DoHelpCMD(String arg1)
+        /// <param name="password">a pass, ja que o comando Help foi alterado</param>
+        private void DoHelpCMD(String password)
         {
             // Plain, case-sensitive string comparison with the stored key.
-            if (_ini.KEY != arg1)
+            if (_ini.KEY != password)
             {
                 txt_results.Text = "Password is invalid";
                 return;
@@ -167,9 +167,9 @@ namespace FolderHider
         /// <summary>
         /// Mostra na caixa de texto a lista de pastas ocultadas
         /// </summary>
-        /// <param name="arg1">a pass</param>
-        private void ShowFolders(String arg1){
-            if (_ini.KEY != arg1)
+        /// <param name="password">a pass</param>
+        private void ShowFolders(String password){
+            if (_ini.KEY != password)
             {
                 txt_results.Text = "Password is invalid";
                 return;
@@ -187,27 +187,27 @@ namespace FolderHider
         /// <summary>
         /// Mudar a Pass
         /// </summary>
-        /// <param name="arg1">pass antiga</param>
-        /// <param name="arg2">pass nova</param>
-        private void ChangePass(String arg1, String arg2)
+        /// <param name="password">pass antiga</param>
+        /// <param name="newPassword">pass nova</param>
+        private void ChangePass(String password, String newPassword)
         {
-            if (_ini.KEY != arg1)
+            if (_ini.KEY != password)
             {
                 txt_results.Text = "Password is invalid";
                 return;
             }
-            _ini.ChangePass(arg2);
-            txt_results.Text = "Password changed to " + arg2;
+            _ini.ChangePass(newPassword);
+            txt_results.Text = "Password changed to " + newPassword;
         }
 
         /// <summary>
         /// Metodo que esconde ou mostra uma pasta
         /// </summary>
-        /// <param name="arg1">nome da pasta</param>
-        /// <param name="arg2">pass</param>
-        private void ShowHide(String arg1, String arg2)
+        /// <param name="folderName">nome da pasta</param>
+        /// <param name="password">pass</param>
+        private void ShowHide(String folderName, String password)
         {
-            if (_ini.KEY != arg2)
+            if (_ini.KEY != password)
             {
                 txt_results.Text = "Password is invalid";
                 return;
@@ -215,7 +215,7 @@ namespace FolderHider
 
             // Names are resolved against the program's folder, so only folders beside the
             // executable are handled.
-            String location = System.IO.Path.Combine(_location, arg1);
+            String location = System.IO.Path.Combine(_location, folderName);
 
             if (!Directory.Exists(location))
             {
@@ -225,12 +225,12 @@ namespace FolderHider
 
             DirectoryInfo info = new DirectoryInfo(location);
 
-            String x = info.Attributes.ToString();
+            String attributes = info.Attributes.ToString();
 
             // Treated as hidden only when both flags are set. A folder with just one of them gets
             // both added. Checking the enum text by substring relies on Enum.ToString listing flag
             // names.
-            if(x.IndexOf("Hidden") != -1 && x.IndexOf("System") != -1)
+            if(attributes.IndexOf("Hidden") != -1 && attributes.IndexOf("System") != -1)
             {
                 // Attributes is written once per line, so each flag change is a separate write to
                 // the file system.
@@ -238,46 +238,46 @@ namespace FolderHider
                 info.Attributes &= ~FileAttributes.System;
                 // Removal is passed the name as typed and lower-cased inside; AddFolder and
                 // RemoveFolder both lower-case, so case does not need to match.
-                _ini.RemoveFolder(arg1);
-                txt_results.Text = arg1 + " is unHidden";
+                _ini.RemoveFolder(folderName);
+                txt_results.Text = folderName + " is unHidden";
             }
             else
             {
                 info.Attributes |= FileAttributes.Hidden;
                 info.Attributes |= FileAttributes.System;
-                _ini.AddFolder(arg1);
-                txt_results.Text = arg1 + " is Hidden";
+                _ini.AddFolder(folderName);
+                txt_results.Text = folderName + " is Hidden";
             }
         }
 
         /// <summary>
         /// metodo que muda um comando
         /// </summary>
-        /// <param name="arg1">commando atual</param>
-        /// <param name="arg2">novo comando</param>
-        /// <param name="arg3">pass</param>
-        private void ChangeCMD(String arg1, String arg2, String arg3)
+        /// <param name="oldCommand">commando atual</param>
+        /// <param name="newCommand">novo comando</param>
+        /// <param name="password">pass</param>
+        private void ChangeCMD(String oldCommand, String newCommand, String password)
         {
-            if (_ini.KEY != arg3)
+            if (_ini.KEY != password)
             {
                 txt_results.Text = "Password is invalid";
                 return;
             }
 
             // The old name must be a current name, not a default, unless it was never changed.
-            int x = _ini.GetCommandIndex(arg1);
+            int index = _ini.GetCommandIndex(oldCommand);
 
-            if(x == -1)
+            if(index == -1)
             {
-                txt_results.Text = arg1 + " is a invalid command name";
+                txt_results.Text = oldCommand + " is a invalid command name";
                 return;
             }
 
             // The new name is not checked against the others. A duplicate makes GetCommandIndex
             // return whichever matching command comes first in the file.
-            _ini.SetCommand(arg2, x);
+            _ini.SetCommand(newCommand, index);
 
-            txt_results.Text = arg1 + " command changed to "+arg2;
+            txt_results.Text = oldCommand + " command changed to "+newCommand;
         }
         #endregion
 
